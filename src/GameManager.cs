@@ -114,6 +114,8 @@ public class GameManager : MonoBehaviour
                     }
                     else if(allPlayerList[j].score > allPlayerList[i].score && distance <= allPlayerList[j].transform.localScale.x / 150f)
                     {
+                        // The player stands last in allPlayerList, so only this branch can be its kill.
+                        if (allPlayerList[j] == myPlayer) sessionKillCount++;
                         allPlayerList[i].playerKilled();
                         return;
                     }
@@ -282,15 +284,17 @@ public class GameManager : MonoBehaviour
 
     public void killMe(AIPlayer aiPlayer)
     {
-        aiPlayerList.Remove(aiPlayer);
+        int index = aiPlayerList.IndexOf(aiPlayer);
 
         Destroy(aiPlayer.gameObject);
 
-        // The replacement receives no playerID here, and the removed opponent's index slot shifts,
-        // so list positions and IDs can diverge after a kill.
+        // The replacement takes the eaten opponent's slot in both lists and its playerID, so IDs
+        // stay the indexes that GivePointToPlayer reads.
         GameObject aiPlayerNew = Instantiate(aiPlayerPrefab, new Vector3(UnityEngine.Random.Range(mapDimensionMinX, mapDimensionMaxX), 0, UnityEngine.Random.Range(mapDimensionMinZ, mapDimensionMaxZ)), Quaternion.identity);
         aiPlayerNew.SetActive(true);
-        aiPlayerList.Add(aiPlayerNew.GetComponent<AIPlayer>());
+        aiPlayerList[index] = aiPlayerNew.GetComponent<AIPlayer>();
+        aiPlayerList[index].playerID = aiPlayer.playerID;
+        allPlayerList[allPlayerList.IndexOf(aiPlayer)] = aiPlayerList[index];
     }
 
     public void gameOver()

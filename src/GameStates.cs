@@ -1,0 +1,6 @@
+public enum GameStates
+{
+    MAINMENU,
+    MENU,
+    INGAME
+}
