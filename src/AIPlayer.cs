@@ -46,6 +46,9 @@ public class AIPlayer : Player
     // Update is called once per frame
     void Update()
     {
+        // The mark set while eating another opponent only covers that physics step's callbacks.
+        canBeKilled = true;
+
         if(GameManager.instance.gameState != GameStates.INGAME)
         {
             return;
@@ -152,8 +155,8 @@ public class AIPlayer : Player
             }
 
             // canBeKilled blocks a double kill when both opponents' triggers fire for the same
-            // contact: the winner marks itself unkillable, and the second callback from the other
-            // side only clears that mark.
+            // contact: the winner marks itself unkillable until its next Update, and a callback
+            // that meets the mark only clears it.
             if (aiPlayerInTrigger.canBeKilled)
             {
                 canBeKilled = false;

@@ -286,6 +286,13 @@ public class GameManager : MonoBehaviour
     {
         int index = aiPlayerList.IndexOf(aiPlayer);
 
+        // Two opponents eating the same one in one step call this twice; the second finds it
+        // already replaced.
+        if (index < 0)
+        {
+            return;
+        }
+
         Destroy(aiPlayer.gameObject);
 
         // The replacement takes the eaten opponent's slot in both lists and its playerID, so IDs

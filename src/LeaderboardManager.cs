@@ -67,7 +67,7 @@ public class LeaderboardManager : MonoBehaviour
             tempPlayerList[tempPlayerList.Count - 1].isPlayer = true;
 
             tempPlayerList.Sort();
-
+            playerRank = tempPlayerList.FindIndex(p => p.isPlayer) + 1;
 
             // With fewer than five entries nothing is drawn; player_RowText_List needs at least
             // five rows.
@@ -77,10 +77,8 @@ public class LeaderboardManager : MonoBehaviour
                 {
                     if (tempPlayerList[i].isPlayer)
                     {
-                        // The player's row is highlighted and shows no score; playerRank only
-                        // changes while the player is in the top five.
+                        // The player's row is highlighted and shows no score.
                         player_RowText_List[i].text = (i + 1) + "- <color=#DE4D4EFF>" + tempPlayerList[i].username + "</color>";
-                        playerRank = i + 1;
                     }
                     else
                     {

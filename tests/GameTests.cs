@@ -115,16 +115,26 @@ public class GameTests
     public void TheBiggerEatsTheSmallerAndAnEatenPlayerContinuesAtAStartingPoint()
     {
         startRound();
-        Player big = gm.aiPlayerList[0], small = gm.aiPlayerList[1];
-        big.score = 5;
+        Player big = gm.aiPlayerList[0], small = gm.aiPlayerList[1], other = gm.aiPlayerList[2], bigger = gm.aiPlayerList[3];
+        big.score = other.score = 5;
         big.arrangeSize();
+        other.arrangeSize();
         small.transform.position = big.transform.position + new Vector3(2, 0, 0);
+        other.transform.position = big.transform.position + new Vector3(4, 0, 0);
         Engine.Frame();
         Assert.True(small == null);
         Assert.True(gm.aiPlayerList[1] != null);
         Assert.Equal(7, big.score);
 
-        gm.myPlayer.resetPosition(big.transform.position);
+        // Eaten by two in one step, it was replaced once; the winner can be eaten in turn.
+        Assert.Equal(gm.aiPlayerList.Append(gm.myPlayer), gm.allPlayerList);
+        bigger.score = 20;
+        bigger.arrangeSize();
+        bigger.transform.position = big.transform.position - new Vector3(4, 0, 0);
+        Engine.Frame();
+        Assert.True(big == null);
+
+        gm.myPlayer.resetPosition(bigger.transform.position);
         Engine.Frame();
         Assert.Equal(GameStates.MAINMENU, gm.gameState);
         Assert.True(UIManager.instance.gameOverPanel.activeSelf);
@@ -207,10 +217,15 @@ public class GameTests
         gm.myPlayer.score = 50;
         gm.aiPlayerList[3].score = 7;
         frames(1);
-        var rows = gm.GetComponent<LeaderboardManager>().player_RowText_List;
+        LeaderboardManager board = gm.GetComponent<LeaderboardManager>();
+        var rows = board.player_RowText_List;
         Assert.Equal("1- <color=#DE4D4EFF>Me</color>", rows[0].text);
         Assert.Equal("2- " + gm.aiPlayerList[3].playerName + " 7", rows[1].text);
         Assert.All(rows.Skip(2), r => Assert.EndsWith(" 0", r.text));
+
+        foreach (Player p in gm.aiPlayerList.Take(5)) p.score = 60;
+        frames(1);
+        Assert.Equal(6, board.playerRank);
     }
 
     [Fact]
