@@ -4,11 +4,9 @@ public class GivePoint : MonoBehaviour
 {
     private void OnTriggerEnter(Collider other)
     {
-        int id = -1;
         // Names that are not integers, meaning objects never tagged by Destroyer, award nothing,
         // but the object is destroyed regardless.
-        bool parsed = int.TryParse(other.gameObject.name, out id);
-        if (parsed)
+        if (int.TryParse(other.gameObject.name, out int id))
         {
             GameManager.instance.GivePointToPlayer(id);
         }
